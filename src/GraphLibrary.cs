@@ -1483,6 +1483,7 @@ namespace Ralrevan
 
             // A second PlotBEGIN before PlotEND shows a message and keeps the first Graphics and
             // size.
+            if (KeyCheck() == false) return; //期限チェック
             if (BeginCheck() == false) return; //構文チェック
 
             //描画対象とサイズを保存
