@@ -203,7 +203,10 @@ namespace GraphLibraryTests
             Assert.Equal(5, InkBounds(new Rectangle(0, 90, 200, 20)).Height);
             Assert.True(InkBounds(new Rectangle(0, 90, 200, 20)).Width > 150);
             int gaps = 0;
-            for (int x = 0; x < 200; x++) if (Inked(x, 100) == false) gaps++;
+            for (int x = 0; x < 200; x++)
+            {
+                if (Inked(x, 100) == false) gaps++;
+            }
             Assert.True(gaps > 20);
 
             graph.ResetPenParm();
