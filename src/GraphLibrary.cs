@@ -95,7 +95,7 @@ namespace Ralrevan
         private Double Xmax = 0.0;
         private Double Ymax = 0.0;
         //PictureBoxに描くグラフィックスオブジェクト
-        private static Graphics gr = null;
+        private Graphics gr = null;
         //フレームの描画領域(Width,Heignt)
         private Size frameSize = new Size();
 
@@ -467,10 +467,11 @@ namespace Ralrevan
             // restored.
             DrawLine(min, 0, max, 0);
 
-            // step must be positive, because the loop ends only once unit passes max. Ticks start
-            // at min and advance by repeated addition.
-            for (Double unit = min; unit <= max; unit += step)
+            // step must be positive. Ticks are counted from min rather than added up, so rounding
+            // cannot push the last tick past max.
+            for (int i = 0; i <= Math.Floor((max - min) / step + 1e-9); i++)
             {
+                Double unit = min + i * step;
                 DrawLine(unit, smin, unit, smax);
             }
         }
@@ -482,8 +483,11 @@ namespace Ralrevan
         private void AxisXScale(int pos, Double offset, Double min, Double max, Double step)
         {
 
-            for (Double unit = min; unit <= max; unit += step)
+            // Numbers are counted like the ticks, and a value within rounding of 0 is shown as 0.
+            for (int i = 0; i <= Math.Floor((max - min) / step + 1e-9); i++)
             {
+                Double unit = min + i * step;
+                if (Math.Abs(unit) < step * 1e-9) unit = 0;
                 DrawString(unit, offset, pos, scaleFont, scaleFontSize, axisColor, unit.ToString());
             }
         }
@@ -693,8 +697,9 @@ namespace Ralrevan
             // Same pen overwrite and positive-step rule as AxisXLine.
             DrawLine(0, min, 0, max);
 
-            for (Double unit = min; unit <= max; unit += step)
+            for (int i = 0; i <= Math.Floor((max - min) / step + 1e-9); i++)
             {
+                Double unit = min + i * step;
                 DrawLine(smin, unit, smax, unit);
             }
         }
@@ -705,8 +710,10 @@ namespace Ralrevan
         private void AxisYScale(int pos, Double offset, Double min, Double max, Double step)
         {
 
-            for (Double unit = min; unit <= max; unit += step)
+            for (int i = 0; i <= Math.Floor((max - min) / step + 1e-9); i++)
             {
+                Double unit = min + i * step;
+                if (Math.Abs(unit) < step * 1e-9) unit = 0;
                 DrawString(offset, unit, pos, scaleFont, scaleFontSize, axisColor, unit.ToString());
             }
         }
@@ -1840,7 +1847,8 @@ namespace Ralrevan
 
             }
 
-            gr.DrawString(msg, new Font(font, size), mySB, sp.X, sp.Y, strFormat);
+            Font myFont = new Font(font, size);
+            gr.DrawString(msg, myFont, mySB, sp.X, sp.Y, strFormat);
 
             if (angle != 0)
             {
@@ -1850,6 +1858,8 @@ namespace Ralrevan
             }
 
             mySB.Dispose();
+            myFont.Dispose();
+            strFormat.Dispose();
 
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using Microsoft.Win32;
+using Ralrevan;
 using Xunit;
 
 namespace GraphLibraryTests
@@ -81,6 +82,23 @@ namespace GraphLibraryTests
             graph.ResetAxisParm();
             graph.AxisXu(-4, 4, 1);
             Assert.Equal(Color.Black.ToArgb(), Argb(170, 100));
+        }
+
+        [Fact]
+        public void FractionalStepsReachMaxAndNumberZeroAsZero()
+        {
+            bitmap = new Bitmap(400, 400);
+            Begin(-0.5, -0.5, 0.5, 0.5);
+            graph.AxisX(-0.3, 0.3, 0.1, 0.1);
+            graph.AxisY(-0.3, 0.3, 0.1, 0.1);
+
+            // 1 単位 400 px: 0.3 の目盛と数値がある
+            Assert.True(Inked(320, 198));
+            Assert.False(InkBounds(new Rectangle(310, 206, 20, 14)).IsEmpty);
+            Assert.True(Inked(198, 80));
+            // 0 の数値は "0" だけの短い文字列
+            Assert.True(InkBounds(new Rectangle(180, 206, 40, 14)).Width < 15);
+            Assert.Equal(Rectangle.Empty, InkBounds(new Rectangle(165, 190, 20, 9)));
         }
 
         [Fact]
@@ -244,6 +262,21 @@ namespace GraphLibraryTests
             Graphics.FromImage(second).Clear(Color.White);
 
             Assert.Equal(new[] { "構文エラー" }, CloseMessageBoxes(() => graph.PlotBEGIN(Graphics.FromImage(second), second.Size)));
+            graph.DrawLine(0, 5, 10, 5);
+
+            Assert.True(Inked(100, 100));
+            Assert.Equal(Rectangle.Empty, InkBounds(second, new Rectangle(0, 0, 200, 200)));
+        }
+
+        [Fact]
+        public void TwoLibrariesKeepTheirOwnGraphics()
+        {
+            Begin();
+            GraphLibrary other = new GraphLibrary();
+            Bitmap second = new Bitmap(200, 200);
+            other.PlotBEGIN(Graphics.FromImage(second), second.Size);
+            other.Clear();
+            other.AxisInitialize(0, 0, 10, 10);
             graph.DrawLine(0, 5, 10, 5);
 
             Assert.True(Inked(100, 100));

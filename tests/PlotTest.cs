@@ -7,7 +7,7 @@ using Microsoft.Win32;
 using Ralrevan;
 using Xunit;
 
-// GraphLibrary は描画先を static フィールドに持つため、テストは一つずつ実行する
+// 試用期間のレジストリを共有するため、テストは一つずつ実行する
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace GraphLibraryTests
