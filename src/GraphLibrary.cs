@@ -531,12 +531,12 @@ namespace Ralrevan
 
             delta = (-1) * Device2User(20);
 
-            Double xPos;
+            Double yPos;
 
-            xPos = (max + min) / 2;
+            yPos = (max + min) / 2;
 
             // The rotated label is placed at the middle of the range, 20 px left of the axis.
-            DrawString(delta, xPos, 7, labelFont, labelFontSize, axisColor, label, 90);
+            DrawString(delta, yPos, 7, labelFont, labelFontSize, axisColor, label, 90);
 
         }
 
@@ -549,11 +549,11 @@ namespace Ralrevan
 
             delta = (-1) * Device2User(off);
 
-            Double xPos;
+            Double yPos;
 
-            xPos = (max + min) / 2;
+            yPos = (max + min) / 2;
 
-            DrawString(delta, xPos, 7, labelFont, labelFontSize, axisColor, label, 90);
+            DrawString(delta, yPos, 7, labelFont, labelFontSize, axisColor, label, 90);
 
         }
         //-----------------------------------------------------
@@ -594,11 +594,11 @@ namespace Ralrevan
 
             delta = Device2User(20);
 
-            Double xPos;
+            Double yPos;
 
-            xPos = (max + min) / 2;
+            yPos = (max + min) / 2;
 
-            DrawString(delta, xPos, 1, labelFont, labelFontSize, axisColor, label, 90);
+            DrawString(delta, yPos, 1, labelFont, labelFontSize, axisColor, label, 90);
 
         }
 
@@ -611,11 +611,11 @@ namespace Ralrevan
 
             delta = Device2User(off);
 
-            Double xPos;
+            Double yPos;
 
-            xPos = (max + min) / 2;
+            yPos = (max + min) / 2;
 
-            DrawString(delta, xPos, 1, labelFont, labelFontSize, axisColor, label, 90);
+            DrawString(delta, yPos, 1, labelFont, labelFontSize, axisColor, label, 90);
 
         }
         //-----------------------------------------------------
@@ -656,11 +656,11 @@ namespace Ralrevan
 
             delta = (-1) * Device2User(20);
 
-            Double xPos;
+            Double yPos;
 
-            xPos = (max + min) / 2;
+            yPos = (max + min) / 2;
 
-            DrawString(delta, xPos, 7, labelFont, labelFontSize, axisColor, label, 90);
+            DrawString(delta, yPos, 7, labelFont, labelFontSize, axisColor, label, 90);
 
         }
 
@@ -673,11 +673,11 @@ namespace Ralrevan
 
             delta = (-1) * Device2User(off);
 
-            Double xPos;
+            Double yPos;
 
-            xPos = (max + min) / 2;
+            yPos = (max + min) / 2;
 
-            DrawString(delta, xPos, 7, labelFont, labelFontSize, axisColor, label, 90);
+            DrawString(delta, yPos, 7, labelFont, labelFontSize, axisColor, label, 90);
 
         }
         //-----------------------------------------------------
