@@ -987,8 +987,8 @@ namespace Ralrevan
             // The caller's angles count counter-clockwise from +X with Y up, while GDI+ counts
             // clockwise on a Y-down surface. Negating both converts between them. Example: start
             // 30, sweep 60 becomes 330, -60, the same 30..90 degree wedge on screen.
-            start = (float)(360 - start);
-            sweep = (float)(-sweep);
+            start = 360 - start;
+            sweep = -sweep;
 
             Pen pen = new Pen(penColor, penWidth);
             pen.DashStyle = penStyle;
@@ -1002,8 +1002,8 @@ namespace Ralrevan
             if (stateProc == false) return;
 
             // Same conversion as DirectDrawArc.
-            start = (float)(360 - start);
-            sweep = (float)(-sweep);
+            start = 360 - start;
+            sweep = -sweep;
 
             Pen pen = new Pen(penColor, penWidth);
             pen.DashStyle = penStyle;
@@ -1017,8 +1017,8 @@ namespace Ralrevan
             if (stateProc == false) return;
 
             // Same conversion as DirectDrawArc.
-            start = (float)(360 - start);
-            sweep = (float)(-sweep);
+            start = 360 - start;
+            sweep = -sweep;
 
             SolidBrush brush = new SolidBrush(Color.FromArgb(brushAlpha, penColor.R, penColor.G, penColor.B));
             gr.FillPie(brush, rect, start, sweep);
@@ -1596,8 +1596,8 @@ namespace Ralrevan
             // Device Y grows downward, so Y is flipped: Ymin maps to the bottom edge and Ymax to
             // the top. Example: a 400x200 frame with X -5..15 and Y 0..10 maps (0,0) to (100,200).
             // The int casts truncate toward zero.
-            tmX = (double)frameSize.Width / (Xmax - Xmin) * (x - Xmin);
-            tmY = -(double)frameSize.Height / (Ymax - Ymin) * (y - Ymin) + frameSize.Height;
+            tmX = frameSize.Width / (Xmax - Xmin) * (x - Xmin);
+            tmY = -frameSize.Height / (Ymax - Ymin) * (y - Ymin) + frameSize.Height;
 
             return new Point((int)tmX, (int)tmY);
 
@@ -1612,7 +1612,7 @@ namespace Ralrevan
 
             // Uses the X scale only, which is valid for vertical lengths as well because
             // AxisInitialize equalises the scales.
-            tmLen = (double)frameSize.Width / (Xmax - Xmin) * length;
+            tmLen = frameSize.Width / (Xmax - Xmin) * length;
 
             return (int)tmLen;
 
