@@ -1608,13 +1608,9 @@ namespace Ralrevan
         public int Transrate(Double length)
         {
 
-            double tmLen;
-
             // Uses the X scale only, which is valid for vertical lengths as well because
             // AxisInitialize equalises the scales.
-            tmLen = frameSize.Width / (Xmax - Xmin) * length;
-
-            return (int)tmLen;
+            return (int)(frameSize.Width / (Xmax - Xmin) * length);
 
         }
 
@@ -1636,13 +1632,9 @@ namespace Ralrevan
         public double Device2User(int delta)
         {
 
-            double tmDlt;
-
             // Converts a pixel count into graph units with the X scale. Example: 20 graph units
             // over 400 px turns 3 px into 0.15. It is only meaningful after AxisInitialize.
-            tmDlt = (Xmax - Xmin) / frameSize.Width * delta;
-
-            return tmDlt;
+            return (Xmax - Xmin) / frameSize.Width * delta;
         }
 
 
