@@ -460,7 +460,7 @@ namespace Ralrevan
 
             SetPenColor(axisColor);
             SetPenWidth(axisWidth);
-            SetPenStyle(System.Drawing.Drawing2D.DashStyle.Solid);
+            SetPenStyle(DashStyle.Solid);
 
             // The axis is drawn at y = 0 in graph coordinates, not at the frame edge. It uses axis
             // pen settings, which overwrite the current pen color, width and style and are not
@@ -692,7 +692,7 @@ namespace Ralrevan
 
             SetPenColor(axisColor);
             SetPenWidth(axisWidth);
-            SetPenStyle(System.Drawing.Drawing2D.DashStyle.Solid);
+            SetPenStyle(DashStyle.Solid);
 
             // Same pen overwrite and positive-step rule as AxisXLine.
             DrawLine(0, min, 0, max);
